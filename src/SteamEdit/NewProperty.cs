@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+
+namespace SteamEdit
+{
+	/// <summary>
+	/// Empty form: the constructor builds no controls.
+	/// </summary>
+	class NewProperty : Form
+	{
+		public NewProperty()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace SteamEdit
+{
+    class PropertyViewer : Form
+    {
+        public PropertyViewer()
+            : base()
+        {
+        }
+    }
+}
