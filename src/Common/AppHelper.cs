@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 
 namespace Common
@@ -51,7 +50,7 @@ namespace Common
 
         public static string GetAppDirectory()
         {
-            return Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            return AppDomain.CurrentDomain.BaseDirectory;
         }
 
         public static string MakePathRelative(string src, string relToFolder)

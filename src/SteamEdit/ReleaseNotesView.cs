@@ -76,7 +76,7 @@ namespace SteamEdit
 			}
 			catch (Exception ex)
 			{
-				Common.Log.WriteLine("Exception while reading release notes:\n{}", ex.ToString());
+				Common.Log.WriteLine("Exception while reading release notes:\n{0}", ex.ToString());
 				Close();
 			}
 

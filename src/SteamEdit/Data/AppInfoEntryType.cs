@@ -8,6 +8,8 @@ namespace SteamEdit.Data
     [Flags]
     internal enum AppInfoEntryType
     {
+        None = 0,
+
         /// <summary>
         /// Each value is a separate bit, so types can be combined; Unknown is a bit, not zero.
         /// </summary>

@@ -13,6 +13,6 @@ namespace SteamEdit.Data
         WString = 0x5,
         Color = 0x6,
         Uint64 = 0x7,
-        _EndOfTable_ = 0x8
+        END = 0x8
     }
 }

@@ -122,7 +122,7 @@ namespace SteamEdit.Data.Impl
 
         public bool IsHidden
         {
-            get { return _properties.GetPropertyValue("appinfo", "steam_edit", "is_hidden", 0) != 0; }
+            get { return _properties.GetPropertyValue(0, "appinfo", "steam_edit", "is_hidden") != 0; }
             // False writes 0 only when the key already exists, so untouched titles gain no
             // steam_edit key.
             set { if (value || _properties.HasProperty("appinfo", "steam_edit", "is_hidden")) SetPropertyValue(PropertyType.Int32, value ? 1 : 0, "appinfo", "steam_edit", "is_hidden"); }
@@ -130,7 +130,7 @@ namespace SteamEdit.Data.Impl
 
         public bool IsCompleted
         {
-            get { return _properties.GetPropertyValue("appinfo", "steam_edit", "is_completed", 0) != 0; }
+            get { return _properties.GetPropertyValue(0, "appinfo", "steam_edit", "is_completed") != 0; }
             set { if (value || _properties.HasProperty("appinfo", "steam_edit", "is_completed")) SetPropertyValue(PropertyType.Int32, value ? 1 : 0, "appinfo", "steam_edit", "is_completed"); }
         }
 
