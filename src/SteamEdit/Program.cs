@@ -354,7 +354,11 @@ namespace SteamEdit
             {
                 ApplyUpdatesOnExit = true;
                 IsUpdateRunning = false;
-                Application.Exit();
+                // Exits on the main window's thread; called from this worker thread, Mono crashes.
+                if (MainWindow_ != null)
+                    MainWindow_.BeginInvoke(new MethodInvoker(Application.Exit));
+                else
+                    Application.Exit();
             }
             else
             {
