@@ -461,9 +461,11 @@ namespace SteamEdit
                     // They are ignored while the list is dropped down so its own paging still
                     // works.
                     appSelection.SelectedIndex = Math.Max(appSelection.SelectedIndex - 1, 0);
+                    e.Handled = true;
                     break;
                 case Keys.PageDown:
                     appSelection.SelectedIndex = Math.Min(appSelection.SelectedIndex + 1, appSelection.Items.Count - 1);
+                    e.Handled = true;
                     break;
             }
         }
@@ -491,6 +493,8 @@ namespace SteamEdit
             IAppInfoEntry selectedEntry = (IAppInfoEntry)appSelection.SelectedItem;
             try
             {
+                if (selectedEntry.IsModified && selectedEntry.Modification.OriginalData == null)
+                    throw new NotImplementedException();
                 SteamData.AppInfoData.RevertEntry(selectedEntry);
                 ResortEntry(selectedEntry);
                 appSelection.SelectedItem = selectedEntry;

@@ -136,7 +136,7 @@ namespace SteamEdit
 			this.Name = "ReleaseNotesView";
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
-			this.StartPosition = FormStartPosition.CenterParent;
+			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Text = "Release Notes";
 			this.Load += new EventHandler(this.ReleaseNotesView_Load);
 			this.KeyDown += new KeyEventHandler(this.ReleaseNotesView_KeyDown);

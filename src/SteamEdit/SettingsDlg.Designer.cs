@@ -55,6 +55,7 @@ namespace SteamEdit
             flowLayoutPanel1.Name = "flowLayoutPanel1";
             flowLayoutPanel1.Size = new System.Drawing.Size(134, 87);
             flowLayoutPanel1.TabIndex = 6;
+            flowLayoutPanel1.WrapContents = false;
             // 
             // checkEnableCompleted
             // 
@@ -122,7 +123,6 @@ namespace SteamEdit
             // 
             this.AcceptButton = btnOK;
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            this.ClientSize = new System.Drawing.Size(168, 142);
             this.ControlBox = false;
             this.Controls.Add(tableLayoutPanel1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
@@ -134,6 +134,7 @@ namespace SteamEdit
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Settings";
+            this.ClientSize = new System.Drawing.Size(168, 142);
             this.TopMost = true;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(SettingsDlg_FormClosing);
             this.Load += new System.EventHandler(this.Settings_Load);

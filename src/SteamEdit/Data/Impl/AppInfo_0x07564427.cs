@@ -91,6 +91,7 @@ namespace SteamEdit.Data.Impl
             if (appEntry != null)
             {
                 _entries.Remove(appEntry);
+                Modified?.Invoke(this, new EventArgs());
             }
         }
 

@@ -71,6 +71,7 @@ namespace SteamEdit.Data.Impl
             {
                 var iEntry = (AppInfoEntry_0x07564428)entry;
                 _entries.Remove(iEntry);
+                Modified?.Invoke(this, new EventArgs());
             }   
         }
 

@@ -106,6 +106,7 @@ namespace SteamEdit.Data.Impl
             {
                 var iEntry = (AppInfoEntry_0x07564429)entry;
                 _entries.Remove(iEntry);
+                Modified?.Invoke(this, new EventArgs());
             }   
         }
 
