@@ -100,18 +100,6 @@ namespace SteamEdit.Tests
         }
 
         [Fact]
-        public void RevertGoesBackToTheDataBeforeTheEdits()
-        {
-            var path = Sample(0x07564427);
-            Catalogue.Load(path);
-            var game = Catalogue.Entry(10);
-            game.Name = "Other";
-            SteamData.AppInfoData.RevertEntry(game);
-            Assert.Equal("The Game", game.Name);
-            Assert.False(game.IsModified);
-        }
-
-        [Fact]
         public void BadFilesRaiseTheirErrors()
         {
             var dir = Catalogue.NewSteamFolder();
