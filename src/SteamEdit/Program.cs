@@ -119,7 +119,8 @@ namespace SteamEdit
                 MessageBoxWithDetails.Show("Failed to load appinfo.vdf. Possibly corrupted. Please locate your appinfo.vdf file.",
                     "SteamEdit: Critical Error",
                     ex.ToString());
-                return InitializeSteamData(ref dataInit, false, silent);
+                // Without a dialog to ask for the file, the fallback location is tried only once.
+                return (!silent || tryCurrentPath) && InitializeSteamData(ref dataInit, false, silent);
             }
 
             if (appInfoPath != Settings.Default.AppInfoPath)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -269,6 +270,35 @@ namespace SteamEdit.Tests
             Assert.True(w.IsDisposed);
             Assert.Equal("Yes,No,Cancel", buttons);
             Assert.Contains("Epsilon\0", File.ReadAllText(path));
+        }
+
+        [Fact]
+        public void SaveAndRefreshClosesSteamSavesAndStartsItAgain()
+        {
+            var path = Sample(0x07564429, Catalogue.App(10, "Beta", "game"));
+            var steamDir = Path.GetDirectoryName(Path.GetDirectoryName(path));
+            var steamLog = Path.Combine(steamDir, "steam.log");
+            using (var gcc = Process.Start("gcc", "-o \"" + Path.Combine(steamDir, "steam.exe") + "\" \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "steam.c") + "\""))
+                gcc.WaitForExit();
+            Func<int, bool> logged = lines => System.Threading.SpinWait.SpinUntil(() => File.Exists(steamLog) && File.ReadAllLines(steamLog).Length == lines, 10000);
+            var steam = Process.Start(new ProcessStartInfo(Path.Combine(steamDir, "steam.exe"), "-first") { UseShellExecute = false });
+            try
+            {
+                Assert.True(logged(1));
+                using (var w = Window.Open(path))
+                {
+                    Window.Control<TextBox>(w, "textGameName").Text = "Gamma";
+                    Window.Invoke(w, "OnBtnSaveRefresh_Click");
+                }
+                Assert.True(steam.HasExited);
+                Assert.Equal("Gamma", AppInfoFactory.Load(path).Entries.First(e => e.ID == 10).Name);
+                Assert.True(logged(2));
+            }
+            finally
+            {
+                foreach (var p in Process.GetProcessesByName("steam"))
+                    p.Kill();
+            }
         }
     }
 }
