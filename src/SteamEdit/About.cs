@@ -36,11 +36,12 @@ namespace SteamEdit
 
         private void linkReleaseNotes_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            var notesView = new ReleaseNotesView();
-
-            // The notes dialog opens only when FillNotes returns true.
-            if (notesView.FillNotes(""))
-                notesView.ShowDialog(this);
+            using (var notesView = new ReleaseNotesView())
+            {
+                // The notes dialog opens only when FillNotes returns true.
+                if (notesView.FillNotes(""))
+                    notesView.ShowDialog(this);
+            }
         }
         #endregion
 

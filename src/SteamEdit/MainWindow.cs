@@ -378,17 +378,19 @@ namespace SteamEdit
                 brush = Brushes.Gray;
                 font = _hiddenAppSelectionFont;
             }
-            StringFormat sf = new StringFormat()
+            using (StringFormat sf = new StringFormat()
             {
                 LineAlignment = StringAlignment.Center,
                 Trimming = StringTrimming.EllipsisWord
-            };
-            SizeF size = e.Graphics.MeasureString(value, font);
-            // This centres the text vertically by shrinking the rectangle by half the spare
-            // height. With a 20 px row and 13 px text, it shrinks by 3 px at the top and 3 px at
-            // the bottom.
-            rect.Inflate(0, -(int)((rect.Height - size.Height) / 2));
-            e.Graphics.DrawString(value, font, brush, rect, sf);
+            })
+            {
+                SizeF size = e.Graphics.MeasureString(value, font);
+                // This centres the text vertically by shrinking the rectangle by half the spare
+                // height. With a 20 px row and 13 px text, it shrinks by 3 px at the top and 3 px at
+                // the bottom.
+                rect.Inflate(0, -(int)((rect.Height - size.Height) / 2));
+                e.Graphics.DrawString(value, font, brush, rect, sf);
+            }
         }
 
         private void OnMainWindow_FormClosing(object sender, FormClosingEventArgs e)
@@ -406,7 +408,16 @@ namespace SteamEdit
                 var dlgResult = MessageBox.Show("You have unsaved changes! Do you want to save before closing?", "Save First?", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
                 if (dlgResult == DialogResult.Yes)
                 {
-                    SteamData.Save();
+                    try
+                    {
+                        SteamData.Save();
+                    }
+                    catch (Exception ex)
+                    {
+                        // The window stays open, so the unsaved changes are not lost.
+                        MessageBox.Show("Save failed:\n" + ex.ToString());
+                        e.Cancel = true;
+                    }
                 }
                 else if (dlgResult == DialogResult.Cancel)
                 {
@@ -431,8 +442,10 @@ namespace SteamEdit
 
         private void OnBtnSettings_Click(object sender, EventArgs e)
         {
-            var dlg = new SettingsDlg();
-            dlg.ShowDialog(this);
+            using (var dlg = new SettingsDlg())
+            {
+                dlg.ShowDialog(this);
+            }
             Common.Settings.Default.Save();
             SteamData.UseCompleted = Common.Settings.Default.EnableCompleted;
             SteamData.UseHidden = Common.Settings.Default.EnableHidden;
@@ -460,7 +473,7 @@ namespace SteamEdit
                     // PageUp and PageDown step one entry through the list, clamped at both ends.
                     // They are ignored while the list is dropped down so its own paging still
                     // works.
-                    appSelection.SelectedIndex = Math.Max(appSelection.SelectedIndex - 1, 0);
+                    appSelection.SelectedIndex = Math.Max(appSelection.SelectedIndex - 1, Math.Min(0, appSelection.Items.Count - 1));
                     e.Handled = true;
                     break;
                 case Keys.PageDown:
@@ -554,8 +567,10 @@ namespace SteamEdit
             // Cancel the event to prevent the help window from opening
             e.Cancel = true;
             // Open about window
-            About AboutWindow = new About();
-            AboutWindow.ShowDialog(this);
+            using (About AboutWindow = new About())
+            {
+                AboutWindow.ShowDialog(this);
+            }
         }
 
         private void OnBtnSaveRefresh_Click(object sender, EventArgs e)
@@ -603,34 +618,36 @@ namespace SteamEdit
 
         private void OnBtnControllerBatch_Click(object sender, EventArgs e)
         {
-            ControllerBatch Batch = new ControllerBatch();
-            if (Batch.ShowDialog(this) == DialogResult.OK)
+            using (ControllerBatch Batch = new ControllerBatch())
             {
-                string From = Batch.From;
-                string To = Batch.To;
-                IAppInfoEntry SelectedEntry = (IAppInfoEntry)appSelection.SelectedItem;
-                bool hasSelectedBeenModified = false;
-
-                foreach (IAppInfoEntry e2 in _entries)
+                if (Batch.ShowDialog(this) == DialogResult.OK)
                 {
-                    // Only entries in the current filtered list are changed. A missing
-                    // controller_support counts as "none", so "none" as From also matches entries
-                    // that have no value.
-                    if (e2.GetPropertyValue("none", "appinfo", "common", "controller_support") == From)
+                    string From = Batch.From;
+                    string To = Batch.To;
+                    IAppInfoEntry SelectedEntry = (IAppInfoEntry)appSelection.SelectedItem;
+                    bool hasSelectedBeenModified = false;
+
+                    foreach (IAppInfoEntry e2 in _entries)
                     {
-                        e2.SetPropertyValue(PropertyType.String, To, "appinfo", "common", "controller_support");
-                        if (SelectedEntry == e2)
+                        // Only entries in the current filtered list are changed. A missing
+                        // controller_support counts as "none", so "none" as From also matches entries
+                        // that have no value.
+                        if (e2.GetPropertyValue("none", "appinfo", "common", "controller_support") == From)
                         {
-                            hasSelectedBeenModified = true;
+                            e2.SetPropertyValue(PropertyType.String, To, "appinfo", "common", "controller_support");
+                            if (SelectedEntry == e2)
+                            {
+                                hasSelectedBeenModified = true;
+                            }
                         }
                     }
-                }
 
-                // The editor is reloaded only when the shown entry changed, so its controls stay
-                // in step with the data.
-                if (hasSelectedBeenModified)
-                {
-                    Setup();
+                    // The editor is reloaded only when the shown entry changed, so its controls stay
+                    // in step with the data.
+                    if (hasSelectedBeenModified)
+                    {
+                        Setup();
+                    }
                 }
             }
         }
@@ -638,15 +655,15 @@ namespace SteamEdit
         /// <summary>
         /// When VR is removed, the current openvrsupport value is kept under steam_edit before
         /// common is set to 0. Restoring copies it back and sets the kept value to int.MaxValue.
-        /// Both steps do nothing when the value they read is missing, so repeating either one
-        /// changes nothing.
+        /// Removing does nothing while a value is kept, and restoring does nothing when none is,
+        /// so repeating either one changes nothing.
         /// </summary>
         private void SetEntryVR(IAppInfoEntry entry, bool remove)
         {
             if (remove)
             {
                 int openVR = entry.GetPropertyValue(int.MaxValue, "appinfo", "common", "openvrsupport");
-                if (openVR != int.MaxValue)
+                if (openVR != int.MaxValue && entry.GetPropertyValue(int.MaxValue, "appinfo", "steam_edit", "base_openvrsupport") == int.MaxValue)
                 {
                     // The value must be kept before it is overwritten. Reversing these two lines
                     // would keep 0 and lose the real value.
@@ -676,17 +693,19 @@ namespace SteamEdit
 
         private void OnBtnVRBatch_Click(object sender, EventArgs e)
         {
-            VRBatch Batch = new VRBatch();
-            if (Batch.ShowDialog(this) == DialogResult.OK)
+            using (VRBatch Batch = new VRBatch())
             {
-                VRBatch.ValueTag value = Batch.Value;
-
-                foreach (IAppInfoEntry e2 in _entries)
+                if (Batch.ShowDialog(this) == DialogResult.OK)
                 {
-                    SetEntryVR(e2, value == VRBatch.ValueTag.Remove);
-                }
+                    VRBatch.ValueTag value = Batch.Value;
 
-                Setup();
+                    foreach (IAppInfoEntry e2 in _entries)
+                    {
+                        SetEntryVR(e2, value == VRBatch.ValueTag.Remove);
+                    }
+
+                    Setup();
+                }
             }
         }
 

@@ -75,18 +75,20 @@ namespace SteamEdit
             {
                 if (!tryCurrentPath || (appInfoPath.Length == 0))
                 {
-                    var dlg = new OpenFileDialog();
-                    dlg.FileName = appInfoPath;
-                    dlg.Title = "Select Steam's appinfo.vdf file";
-                    dlg.ValidateNames = true;
-                    dlg.CheckFileExists = true;
-                    dlg.ReadOnlyChecked = true;
-                    if (dlg.ShowDialog() == DialogResult.Cancel)
+                    using (var dlg = new OpenFileDialog())
                     {
-                        return false;
-                    }
+                        dlg.FileName = appInfoPath;
+                        dlg.Title = "Select Steam's appinfo.vdf file";
+                        dlg.ValidateNames = true;
+                        dlg.CheckFileExists = true;
+                        dlg.ReadOnlyChecked = true;
+                        if (dlg.ShowDialog() == DialogResult.Cancel)
+                        {
+                            return false;
+                        }
 
-                    appInfoPath = dlg.FileName;
+                        appInfoPath = dlg.FileName;
+                    }
                 }
             }
 
@@ -279,11 +281,13 @@ namespace SteamEdit
                 {
                     // We were unable to start an update check
                     Updater.CleanUp();
+                    IsUpdateRunning = false;
                 }
                 catch (InvalidOperationException)
                 {
                     // We were unable to start an update check
                     Updater.CleanUp();
+                    IsUpdateRunning = false;
                 }
             }
         }

@@ -51,8 +51,9 @@ namespace SteamEdit
 					if (line.StartsWith("v"))
 					{
 						// Header "v1.2 notes" gives "1.2": the text after "v" up to the first
-						// space.
-						v = line.Substring(1, line.IndexOf(' ') - 1);
+						// space, or to the end of a header without one.
+						int space = line.IndexOf(' ');
+						v = space < 0 ? line.Substring(1) : line.Substring(1, space - 1);
 						if (ShownVersion.Length == 0)
 						{
 							ShownVersion = v;
@@ -78,6 +79,7 @@ namespace SteamEdit
 			{
 				Common.Log.WriteLine("Exception while reading release notes:\n{0}", ex.ToString());
 				Close();
+				return false;
 			}
 
 			return any;

@@ -150,6 +150,12 @@ namespace SteamEdit.Tests
                     Assert.Equal("The Zebra", list.Text);
                     press(Keys.PageUp);
                     Assert.Equal("Mango", list.Text);
+
+                    // With every filter off the list is empty, and PageUp leaves it so.
+                    foreach (var filter in new[] { "filterGame", "filterApplication", "filterDlc" })
+                        Window.Control<CheckBox>(w, filter).Checked = false;
+                    press(Keys.PageUp);
+                    Assert.Empty(Names(w));
                 }
             }
             finally
@@ -253,11 +259,19 @@ namespace SteamEdit.Tests
             Window.Invoke(w, "OnBtnSave_Click");
             Assert.Equal(mods, File.ReadAllBytes(SteamData.ModInfoPath + ".bak"));
 
-            // Closing with an unsaved edit: Cancel keeps the window, Yes saves and closes.
+            // Closing with an unsaved edit: Cancel keeps the window, Yes saves and closes; where
+            // saving fails, the error is shown and the window stays.
             Window.Control<TextBox>(w, "textGameName").Text = "Epsilon";
             string answer = "Cancel", buttons = null;
+            var failed = false;
             using (Answer(f =>
             {
+                if (f.Text != "Save First?")
+                {
+                    failed = true;
+                    Click(f, "OK");
+                    return;
+                }
                 buttons = string.Join(",", All(f).OfType<Button>().Select(b => b.Text));
                 Click(f, answer);
             }))
@@ -265,6 +279,12 @@ namespace SteamEdit.Tests
                 w.Close();
                 Assert.False(w.IsDisposed);
                 answer = "Yes";
+                var appcache = Path.GetDirectoryName(path);
+                Directory.Move(appcache, appcache + "-gone");
+                w.Close();
+                Assert.False(w.IsDisposed);
+                Assert.True(failed);
+                Directory.Move(appcache + "-gone", appcache);
                 w.Close();
             }
             Assert.True(w.IsDisposed);

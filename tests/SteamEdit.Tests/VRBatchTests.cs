@@ -37,6 +37,7 @@ namespace SteamEdit.Tests
             var listVR = (ComboBox)window.Controls["listVR"];
 
             RunBatch(window, "removed");
+            RunBatch(window, "removed");
             Assert.Equal(0, Catalogue.Entry(10).GetPropertyValue(-1, "appinfo", "common", "openvrsupport"));
             Assert.Equal(2, Catalogue.Entry(20).GetPropertyValue(-1, "appinfo", "steam_edit", "base_openvrsupport"));
             Assert.Equal("removed", listVR.SelectedItem);

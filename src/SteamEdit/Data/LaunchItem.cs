@@ -29,11 +29,12 @@ namespace SteamEdit.Data
         {
             get
             {
-                // Only Table-typed children count as entries, ordered by ordinal-ignore-case name.
-                // That is string order, so "10" sorts before "2".
+                // Only Table-typed children count as entries, ordered by index: shorter names
+                // first, then ordinal-ignore-case name, so "2" sorts before "10".
                 return _propertyTable.Properties
                     .Where<Property>(prop => prop.PropertyType == PropertyType.Table)
-                    .OrderBy<Property, string>(prop => prop.Name, System.StringComparer.OrdinalIgnoreCase)
+                    .OrderBy<Property, int>(prop => prop.Name.Length)
+                    .ThenBy<Property, string>(prop => prop.Name, System.StringComparer.OrdinalIgnoreCase)
                     .Select<Property, PropertyTable>(prop => prop.GetValue<PropertyTable>())
                     .Where<PropertyTable>(
                         delegate(PropertyTable table)

@@ -128,10 +128,11 @@ namespace SteamEdit.Data
 			AppInfoData.Save(AppInfoPath);
 			Log.WriteLine("  AppInfo saved");
 
-			// The current mods file is copied aside first, so a failed write is rolled back to it
-			// before the exception is rethrown.
+			// The current mods file, if there is one, is copied aside first, so a failed write is
+			// rolled back to it before the exception is rethrown.
 			string ModInfoBackupPath = ModInfoPath + ".bak";
-			if (File.Exists(ModInfoPath))
+			bool hadModInfo = File.Exists(ModInfoPath);
+			if (hadModInfo)
 			{
 				File.Copy(ModInfoPath, ModInfoBackupPath, true);
 			}
@@ -142,7 +143,10 @@ namespace SteamEdit.Data
 			catch (Exception e)
 			{
 				Log.WriteLine("Save failed: {0}", e.ToString());
-				File.Copy(ModInfoBackupPath, ModInfoPath, true);
+				if (hadModInfo)
+				{
+					File.Copy(ModInfoBackupPath, ModInfoPath, true);
+				}
 				throw;
 			}
 			Log.WriteLine("  Mods saved");

@@ -163,7 +163,7 @@ namespace SteamEdit.Data.Impl
                 {
                     _cachedSortAs = _properties.GetPropertyValue<string>(Name, "appinfo", "common", "sortas");
                     // An empty sortas falls back to Name.
-                    if (_cachedSortAs.Length == 0)
+                    if (string.IsNullOrEmpty(_cachedSortAs))
                         _cachedSortAs = Name;
                 }
                 return _cachedSortAs;
@@ -227,8 +227,7 @@ namespace SteamEdit.Data.Impl
 
         public bool Revert()
         {
-            // Unlike the 0x07564429 entry, there is no null check on OriginalData.
-            if (_modifications != null)
+            if (_modifications != null && _modifications.OriginalData != null)
             {
                 using (var reader = new BinaryReader(new MemoryStream(_modifications.OriginalData)))
                 {
@@ -358,6 +357,7 @@ namespace SteamEdit.Data.Impl
             var bytes = Encoding.UTF8.GetBytes(str);
             var sha = SHA1.Create();
             var compHash = sha.ComputeHash(bytes);
+            sha.Dispose();
 
             // ["appid"]
             writer.Write(ID);

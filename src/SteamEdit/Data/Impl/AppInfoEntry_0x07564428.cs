@@ -173,7 +173,7 @@ namespace SteamEdit.Data.Impl
 				{
 					_cachedSortAs = _properties.GetPropertyValue<string>(Name, "appinfo", "common", "sortas");
 					// An empty sortas falls back to Name.
-					if (_cachedSortAs.Length == 0)
+					if (string.IsNullOrEmpty(_cachedSortAs))
 					{
 						_cachedSortAs = Name;
 					}
@@ -250,10 +250,10 @@ namespace SteamEdit.Data.Impl
 
 		public bool Revert()
 		{
-			if (_modifications != null)
+			if (_modifications != null && _modifications.OriginalData != null)
 			{
 				// Revert rebuilds the properties from the pre-modification snapshot. It returns
-				// false when there is no modification or the snapshot parses to null.
+				// false when there is no modification or snapshot, or the snapshot parses to null.
 				using (BinaryReader reader = new BinaryReader(new MemoryStream(_modifications.OriginalData)))
 				{
 					_properties = PropertyTableIO.ReadPropertyTable_Mods(reader);
@@ -383,6 +383,7 @@ namespace SteamEdit.Data.Impl
 			writer.Write(ID);
 			byte[] propertyArray = PropertyTableIO.WritePropertyTable_0x00000000(actual);
 			byte[] propertyHash = sha.ComputeHash(propertyArray);
+			sha.Dispose();
 			using (BinaryWriter internalWriter = new BinaryWriter(new MemoryStream()))
 			{
 				internalWriter.Write(_stuffBeforeHash);

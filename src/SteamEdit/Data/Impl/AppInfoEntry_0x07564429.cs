@@ -171,8 +171,8 @@ namespace SteamEdit.Data.Impl
                 if (_cachedSortAs == null)
                 {
                     _cachedSortAs = _properties.GetPropertyValue<string>(Name, "appinfo", "common", "sortas");
-                    // An empty sortas falls back to Name. With a null name this throws on Length.
-                    if (_cachedSortAs.Length == 0)
+                    // An empty sortas falls back to Name.
+                    if (string.IsNullOrEmpty(_cachedSortAs))
                         _cachedSortAs = Name;
                 }
                 return _cachedSortAs;
@@ -389,6 +389,7 @@ namespace SteamEdit.Data.Impl
             var res = PropertyTableIO.WritePropertyTable_0x07564429(tab, stringTable, stringLookup);
             // The second hash covers the exact binary property block that follows it in the entry.
             var hash = sha.ComputeHash(res);
+            sha.Dispose();
 
             // Entry layout: 16 preserved bytes, then a 20-byte text hash, then a 4-byte change
             // number, then a 20-byte binary hash, then the properties. The whole entry is prefixed
