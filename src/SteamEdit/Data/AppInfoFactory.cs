@@ -18,9 +18,9 @@ namespace SteamEdit.Data
                 uint SteamVersion = reader.ReadUInt32();
                 switch (SteamVersion)
                 {
-                    case 0x07564427: return AppInfo_0x07564427.Load(reader);
-                    case 0x07564428: return AppInfo_0x07564428.Load(reader);
-                    case 0x07564429: return AppInfo_0x07564429.Load(reader);
+                    case AppInfo_0x07564427.MagicNumber: return AppInfo_0x07564427.Load(reader);
+                    case AppInfo_0x07564428.MagicNumber: return AppInfo_0x07564428.Load(reader);
+                    case AppInfo_0x07564429.MagicNumber: return AppInfo_0x07564429.Load(reader);
                     default:
                         throw new UnknownAppInfoVersionException(path, SteamVersion);
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using SteamEdit.Data.Impl;
 
 namespace SteamEdit.Data
 {
@@ -195,7 +196,7 @@ namespace SteamEdit.Data
 
                 // A stored version at or above this threshold causes the snapshot to be discarded,
                 // so the entry keeps only its Changes.
-                if (modEntry.OriginalDataVersion >= 123094057)
+                if (modEntry.OriginalDataVersion >= AppInfo_0x07564429.MagicNumber)
                 {
                     modEntry.OriginalData = null;
                     modEntry.OriginalDataVersion = 0;

@@ -9,7 +9,7 @@ namespace SteamEdit.Data.Impl
 {
 	class AppInfoEntry_0x07564428 : IAppInfoEntry
 	{
-		public uint AppInfoVersion { get { return 0x07564428; } }
+		public uint AppInfoVersion { get { return AppInfo_0x07564428.MagicNumber; } }
 
 		private string _cachedName = null;
 		private bool? _cachedHasSortAs = null;

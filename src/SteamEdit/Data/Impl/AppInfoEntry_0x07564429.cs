@@ -23,7 +23,7 @@ namespace SteamEdit.Data.Impl
         PropertyTable _properties;
         ModifiedEntry _modifications;
 
-        public uint AppInfoVersion { get { return 0x07564429; } }
+        public uint AppInfoVersion { get { return AppInfo_0x07564429.MagicNumber; } }
 
         public event EventHandler Modified;
 
