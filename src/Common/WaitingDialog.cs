@@ -57,7 +57,7 @@ namespace Common
             ShowAndWait(null, waitWhile);
         }
 
-        private void WaitForUpdateThread_FormClosing(object sender, FormClosingEventArgs e)
+        private void WaitingDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Keeps the user and other code from closing the dialog until ShowAndWait finishes.
             if(_isWaiting)
@@ -115,7 +115,7 @@ namespace Common
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Please Wait...";
             this.TopMost = true;
-            this.FormClosing += new FormClosingEventHandler(this.WaitForUpdateThread_FormClosing);
+            this.FormClosing += new FormClosingEventHandler(this.WaitingDialog_FormClosing);
             this.ResumeLayout(false);
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;
-using TableProp_t = SteamEdit.Data.Property;
 
 namespace SteamEdit.Data
 {
@@ -201,7 +200,7 @@ namespace SteamEdit.Data
         /// </summary>
         public static void WritePropertyTable_0x00000000(BinaryWriter writer, PropertyTable table)
         {
-            foreach (TableProp_t prop in table.Properties)
+            foreach (Property prop in table.Properties)
             {
                 writer.Write((byte)prop.PropertyType);
                 WriteString_0x00000000(writer, prop.Name);
@@ -303,7 +302,7 @@ namespace SteamEdit.Data
         /// </summary>
         public static void WritePropertyTable_0x07564429(BinaryWriter writer, PropertyTable table, List<string> stringTable, Dictionary<string, uint> stringLookup)
         {
-            foreach (TableProp_t prop in table.Properties)
+            foreach (Property prop in table.Properties)
             {
                 writer.Write((byte)prop.PropertyType);
                 WriteWideString_0x07564429(writer, prop.Name, stringTable, stringLookup);
@@ -396,7 +395,7 @@ namespace SteamEdit.Data
 
         public static void WritePropertyTable_Mods(BinaryWriter writer, PropertyTable table)
         {
-            foreach (TableProp_t prop in table.Properties)
+            foreach (Property prop in table.Properties)
             {
                 writer.Write((byte)prop.PropertyType);
                 WriteString_0x00000000(writer, prop.Name);
