@@ -55,10 +55,9 @@ namespace Common
 
         public static string MakePathRelative(string src, string relToFolder)
         {
-            var folder = relToFolder;
             // Without the trailing separator, Uri treats the folder's last segment as a file name
             // and leaves it out of the relative path.
-            var uri = new Uri(folder + Path.DirectorySeparatorChar);
+            var uri = new Uri(relToFolder + Path.DirectorySeparatorChar);
             var file = new Uri(src);
             var relativeUri = uri.MakeRelativeUri(file);
             // Turns %20 and similar escapes back into characters. The result uses '/', e.g.

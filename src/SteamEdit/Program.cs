@@ -165,8 +165,7 @@ namespace SteamEdit
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
 
-                Settings s = Settings.Default;
-                if (s.EnableAutoUpdate)
+                if (Settings.Default.EnableAutoUpdate)
                 {
                     StartUpdateCheck();
                 }

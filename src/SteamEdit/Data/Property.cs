@@ -62,7 +62,7 @@ namespace SteamEdit.Data
                     switch (_propType)
                     {
                         case PropertyType.String:
-                            _value = (string)value;
+                            _value = value;
                             break;
                         case PropertyType.Int32:
                             // The Parse calls use the current culture and throw on bad input,
@@ -76,7 +76,7 @@ namespace SteamEdit.Data
                             _value = float.Parse((string)value);
                             break;
                         case PropertyType.WString:
-                            _value = (string)value;
+                            _value = value;
                             break;
                     }
                 }

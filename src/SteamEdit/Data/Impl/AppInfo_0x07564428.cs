@@ -48,7 +48,7 @@ namespace SteamEdit.Data.Impl
                 }
 
                 //End List
-                stream.Write((int)0);
+                stream.Write(0);
 
                 // The file is written only after the whole image is built in memory. A failure
                 // while serializing leaves the old file intact.

@@ -69,7 +69,7 @@ namespace SteamEdit.Data.Impl
                         entry.Write(entryStream, ref stringTable, ref stringLookup);
                     }
                     //End List
-                    entryStream.Write((int)0);
+                    entryStream.Write(0);
                     
                     // Example: after the 8-byte header, the position is 8. Add 8 for the offset
                     // field itself and, say, 1000 bytes of entries, and the table starts at 1016.
