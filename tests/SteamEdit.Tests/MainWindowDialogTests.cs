@@ -13,7 +13,7 @@ using Xunit;
 
 namespace SteamEdit.Tests
 {
-    public class WindowJobsTests
+    public class MainWindowDialogTests
     {
         private static readonly string SettingsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml");
 
